@@ -7,6 +7,8 @@ namespace BeatSaber.GraphQL {
   public class DummyGraphQLClient : IGraphQLClient {
     public void Initialize(string endpoint, string accessToken, Dictionary<string, string> customAppHeaders, IGraphQLClientEvents logger) { }
 
+    public void SetCustomAppHeaders(Dictionary<string, string> customAppHeaders) { }
+
     public void OnApplicationResumed() { }
 
     public void OnApplicationSuspended() { }
