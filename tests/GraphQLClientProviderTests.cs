@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using OculusStudios.GraphQL.Client;
@@ -12,10 +14,21 @@ using Zenject;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace BeatSaber.GraphQL.Tests {
-  public class GraphQLClientProviderTests {
+  public class GraphQLClientProviderTests : IDisposable {
     class Model : IGraphQLModel { }
 
     readonly MetaApiUserAgentProvider _userAgentProvider = new MetaApiUserAgentProvider("Agent/1");
+    readonly TextWriter _console = Console.Out;
+    readonly StringWriter _log = new StringWriter();
+
+    // The Debug stand-in writes to the console: each test reads its own log.
+    public GraphQLClientProviderTests() {
+      Console.SetOut(_log);
+    }
+
+    public void Dispose() {
+      Console.SetOut(_console);
+    }
 
     // Does what the game's context does: binds the platform and user agent, then runs the installer asset.
     DiContainer GameContext(IPlatform platform = null) {
@@ -86,6 +99,7 @@ namespace BeatSaber.GraphQL.Tests {
       Assert.Equal(BSClientProviderInitializationState.FailedToInitialize, provider.initializationState);
       Assert.Equal(1, finished);
       Assert.Null(provider.graphQLClient);
+      Assert.Contains("Error: [GraphQL] ", _log.ToString());
     }
 
     [Fact]
@@ -117,6 +131,29 @@ namespace BeatSaber.GraphQL.Tests {
 
       Assert.Equal("Agent/2", client.customAppHeaders["User-Agent"]);
       Assert.Equal("1.40.0", client.customAppHeaders["client_version"]);
+    }
+
+    [Fact]
+    public void ClientRequestEventsReachTheProviderSubscribersAndItsLogIsPrefixed() {
+      var container = Install();
+      var provider = container.Resolve<IGraphQLClientProvider>();
+      var succeeded = new List<Request>();
+      var failed = new List<Request>();
+      provider.globalRequestSucceededEvent += succeeded.Add;
+      provider.globalRequestFailureEvent += failed.Add;
+      var events = ((GraphQLClient)Initialize(container).graphQLClient).events;
+      var success = new Request();
+      var failure = new Request();
+      events.OnRequestSucceeded(success);
+      events.OnRequestFailed(failure);
+
+      Assert.Same(success, Assert.Single(succeeded));
+      Assert.Same(failure, Assert.Single(failed));
+
+      events.LogVerbose("verbose");
+      events.LogWarning("slow");
+      Assert.DoesNotContain("verbose", _log.ToString());
+      Assert.Contains("Warning: [GraphQLClient] slow", _log.ToString());
     }
 
     [Fact]

@@ -56,7 +56,7 @@ namespace BeatSaber.GraphQL {
       _initializationCancellationToken = new CancellationTokenSource();
       initializationState = BSClientProviderInitializationState.NotInitialized;
       _graphQLClient = null;
-      _graphQLClientEvents = new GraphQLClientEvents(globalRequestSucceededEvent, globalRequestFailureEvent);
+      _graphQLClientEvents = new GraphQLClientEvents(request => globalRequestSucceededEvent?.Invoke(request), request => globalRequestFailureEvent?.Invoke(request));
     }
 
     public async Task InitializeAsync(CancellationToken ctx) {
