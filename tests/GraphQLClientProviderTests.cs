@@ -17,6 +17,20 @@ namespace BeatSaber.GraphQL.Tests {
   public class GraphQLClientProviderTests : IDisposable {
     class Model : IGraphQLModel { }
 
+    class LateTokenPlatform : IPlatform, IPlatformUser {
+      public readonly TaskCompletionSource<string> token = new TaskCompletionSource<string>();
+
+      public IPlatformUser user {
+        get {
+          return this;
+        }
+      }
+
+      public Task<string> GetXPlatformAccessTokenAsync(bool forceRefresh) {
+        return token.Task;
+      }
+    }
+
     readonly MetaApiUserAgentProvider _userAgentProvider = new MetaApiUserAgentProvider("Agent/1");
     readonly TextWriter _console = Console.Out;
     readonly StringWriter _log = new StringWriter();
@@ -154,6 +168,29 @@ namespace BeatSaber.GraphQL.Tests {
       events.LogWarning("slow");
       Assert.DoesNotContain("verbose", _log.ToString());
       Assert.Contains("Warning: [GraphQLClient] slow", _log.ToString());
+    }
+
+    [Fact]
+    public async Task DisposeCancelsAPendingInitializationAndStopsFollowingUserAgentChanges() {
+      var platform = new LateTokenPlatform();
+      var container = Install(platform: platform);
+      var provider = container.Resolve<IGraphQLClientProvider>();
+      var finished = new TaskCompletionSource<bool>();
+      provider.initializationDidFinishEvent += () => finished.SetResult(true);
+      Initialize(container);
+      container.Resolve<IDisposable>().Dispose();
+      platform.token.SetResult("token");
+      await finished.Task;
+
+      Assert.Equal(BSClientProviderInitializationState.FailedToInitialize, provider.initializationState);
+      Assert.Contains("Warning: [GraphQL] Graphql initialization cancelled", _log.ToString());
+      Assert.DoesNotContain("Error:", _log.ToString());
+
+      container = Install();
+      var client = (GraphQLClient)Initialize(container).graphQLClient;
+      container.Resolve<IDisposable>().Dispose();
+      _userAgentProvider.userAgent = "Agent/2";
+      Assert.Equal("Agent/1", client.customAppHeaders["User-Agent"]);
     }
 
     [Fact]

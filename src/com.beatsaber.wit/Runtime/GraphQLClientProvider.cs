@@ -88,7 +88,7 @@ namespace BeatSaber.GraphQL {
 
         _graphQLClient.SetApplicationOnline();
         Debug.Log("[GraphQL] Graphql client initialized");
-      } catch (TaskCanceledException) {
+      } catch (OperationCanceledException) {
         initializationState = BSClientProviderInitializationState.FailedToInitialize;
         Debug.LogWarning("[GraphQL] Graphql initialization cancelled");
       } catch (Exception ex) {
