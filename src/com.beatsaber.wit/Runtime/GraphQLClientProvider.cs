@@ -75,7 +75,7 @@ namespace BeatSaber.GraphQL {
         string accessToken = await _platform.user.GetXPlatformAccessTokenAsync(false);
         ctx.ThrowIfCancellationRequested();
 
-        _graphQLClient = new OculusStudios.GraphQL.Client.GraphQLClient(_settings.requestTimeoutMsOverride);
+        _graphQLClient = new GraphQLClient(_settings.requestTimeoutMsOverride);
         _customAppHeaders = new Dictionary<string, string>() {
           { "client_version", appVersion.ToString() },
         };

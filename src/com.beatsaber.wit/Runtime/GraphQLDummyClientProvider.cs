@@ -31,7 +31,7 @@ namespace BeatSaber.GraphQL {
       _graphQLClient.Initialize("", "", new Dictionary<string, string>(), new GraphQLClientEvents(globalRequestSucceededEvent, globalRequestFailureEvent));
       initializationDidFinishEvent?.Invoke();
 
-      return System.Threading.Tasks.Task.CompletedTask;
+      return Task.CompletedTask;
     }
 
     void IInitializable.Initialize() { }
