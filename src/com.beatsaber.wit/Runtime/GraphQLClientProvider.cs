@@ -32,7 +32,7 @@ namespace BeatSaber.GraphQL {
 
     GraphQLClientEvents _graphQLClientEvents;
 
-    readonly CancellationTokenSource _initializationCancellationToken;
+    readonly CancellationTokenSource _initializationCancellationTokenSource;
     IGraphQLClient _graphQLClient;
     Task _initializationTask;
     Dictionary<string, string> _customAppHeaders;
@@ -53,7 +53,7 @@ namespace BeatSaber.GraphQL {
     public event Action<Request> globalRequestFailureEvent;
 
     public GraphQLClientProvider() {
-      _initializationCancellationToken = new CancellationTokenSource();
+      _initializationCancellationTokenSource = new CancellationTokenSource();
       initializationState = BSClientProviderInitializationState.NotInitialized;
       _graphQLClient = null;
       _graphQLClientEvents = new GraphQLClientEvents(request => globalRequestSucceededEvent?.Invoke(request), request => globalRequestFailureEvent?.Invoke(request));
@@ -108,11 +108,11 @@ namespace BeatSaber.GraphQL {
         return;
       }
 
-      if (_initializationCancellationToken.IsCancellationRequested) {
+      if (_initializationCancellationTokenSource.IsCancellationRequested) {
         throw new OperationCanceledException("[GraphQL] Initialization was already cancelled.");
       }
 
-      UnityAsyncHelper.InvokeSafe(() => InitializeAsync(_initializationCancellationToken.Token));
+      UnityAsyncHelper.InvokeSafe(() => InitializeAsync(_initializationCancellationTokenSource.Token));
     }
 
     public void Dispose() {
@@ -128,7 +128,7 @@ namespace BeatSaber.GraphQL {
       if (_initializationTask.IsCompleted) {
         _initializationTask.Dispose();
       } else {
-        _initializationCancellationToken.Cancel();
+        _initializationCancellationTokenSource.Cancel();
       }
     }
 
